@@ -54,7 +54,7 @@ namespace ArtificerThicc
             // Passing true includes inactive children. The renderer indices 6 and 7 used below
             // depend on this child order of the body prefab; if the prefab's hierarchy changes,
             // the meshes and materials land on the wrong renderers or the index throws.
-            Renderer[] componentsInChildren = artiBody.GetComponentsInChildren<Renderer>(true);
+            Renderer[] renderers = artiBody.GetComponentsInChildren<Renderer>(true);
             var skinController = artiBody.GetComponentInChildren<ModelSkinController>();
             // The skin controller's own object is the root that the skins apply to, which need not
             // be the body prefab's root.
@@ -81,14 +81,14 @@ namespace ArtificerThicc
                         defaultMaterial = Resources.Load<Material>("@ArtificerThicc:Assets/endowedArti/matArtificerAlt.mat"),
                         defaultShadowCastingMode = ShadowCastingMode.On,
                         ignoreOverlays = false,
-                        renderer = componentsInChildren[7]
+                        renderer = renderers[7]
                     },
                     new CharacterModel.RendererInfo
                     {
                         defaultMaterial = Resources.Load<Material>("@ArtificerThicc:Assets/endowedArti/matArtificerAlt.mat"),
                         defaultShadowCastingMode = ShadowCastingMode.On,
                         ignoreOverlays = false,
-                        renderer = componentsInChildren[6]
+                        renderer = renderers[6]
                     }
                 },
                 MeshReplacements = new[]
@@ -96,12 +96,12 @@ namespace ArtificerThicc
                     new SkinDef.MeshReplacement
                     {
                         mesh = Resources.Load<Mesh>("@ArtificerThicc:Assets/endowedArti/MageMeshEditAltBep.mesh"),
-                        renderer = componentsInChildren[7]
+                        renderer = renderers[7]
                     },
                     new SkinDef.MeshReplacement
                     {
                         mesh = Resources.Load<Mesh>("@ArtificerThicc:Assets/endowedArti/MageMeshEditAltGearBep.mesh"),
-                        renderer = componentsInChildren[6]
+                        renderer = renderers[6]
                     }
                 },
                 ProjectileGhostReplacements = new SkinDef.ProjectileGhostReplacement[0],
@@ -125,14 +125,14 @@ namespace ArtificerThicc
                         defaultMaterial = Resources.Load<Material>("@ArtificerThicc:Assets/endowedArti/matArtificerSG.mat"),
                         defaultShadowCastingMode = ShadowCastingMode.On,
                         ignoreOverlays = false,
-                        renderer = componentsInChildren[7]
+                        renderer = renderers[7]
                     },
                     new CharacterModel.RendererInfo
                     {
                         defaultMaterial = Resources.Load<Material>("@ArtificerThicc:Assets/endowedArti/matArtificerSG.mat"),
                         defaultShadowCastingMode = ShadowCastingMode.On,
                         ignoreOverlays = false,
-                        renderer = componentsInChildren[6]
+                        renderer = renderers[6]
                     }
                 },
                 MeshReplacements = new[]
@@ -140,12 +140,12 @@ namespace ArtificerThicc
                     new SkinDef.MeshReplacement
                     {
                         mesh = Resources.Load<Mesh>("@ArtificerThicc:Assets/endowedArti/MageMeshEditAltBepSG.mesh"),
-                        renderer = componentsInChildren[7]
+                        renderer = renderers[7]
                     },
                     new SkinDef.MeshReplacement
                     {
                         mesh = Resources.Load<Mesh>("@ArtificerThicc:Assets/endowedArti/MageMeshEditAltGearBepSG.mesh"),
-                        renderer = componentsInChildren[6]
+                        renderer = renderers[6]
                     }
                 },
                 ProjectileGhostReplacements = new SkinDef.ProjectileGhostReplacement[0],
@@ -182,14 +182,14 @@ namespace ArtificerThicc
                             defaultMaterial = Resources.Load<Material>("@ArtificerThicc:Assets/endowedArti/matArtificerAlt.mat"),
                             defaultShadowCastingMode = ShadowCastingMode.On,
                             ignoreOverlays = false,
-                            renderer = componentsInChildren[7]
+                            renderer = renderers[7]
                         },
                         new CharacterModel.RendererInfo
                         {
                             defaultMaterial = Resources.Load<Material>("@ArtificerThicc:Assets/endowedArti/matArtificerAlt.mat"),
                             defaultShadowCastingMode = ShadowCastingMode.On,
                             ignoreOverlays = false,
-                            renderer = componentsInChildren[6]
+                            renderer = renderers[6]
                         }
                     },
                     MeshReplacements = new[]
@@ -197,12 +197,12 @@ namespace ArtificerThicc
                         new SkinDef.MeshReplacement
                         {
                             mesh = Resources.Load<Mesh>("@ArtificerThicc:Assets/endowedArti/MageMeshEditAltBepD.mesh"),
-                            renderer = componentsInChildren[7]
+                            renderer = renderers[7]
                         },
                         new SkinDef.MeshReplacement
                         {
                             mesh = Resources.Load<Mesh>("@ArtificerThicc:Assets/endowedArti/MageMeshEditAltGearBepD.mesh"),
-                            renderer = componentsInChildren[6]
+                            renderer = renderers[6]
                         }
                     },
                     ProjectileGhostReplacements = new SkinDef.ProjectileGhostReplacement[0],
