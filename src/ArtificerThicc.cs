@@ -41,11 +41,11 @@ namespace ArtificerThicc
             On.RoR2.SurvivorCatalog.Init += (orig) =>
             {
                 orig();
-                AddSkirtSkin();
+                AddSkins();
             };
         }
         
-        private void AddSkirtSkin()
+        private void AddSkins()
         {
             // Everything below assumes the Mage body has a ModelSkinController with at least one
             // skin, since skins[0] is used as the base for every new skin.
