@@ -218,7 +218,7 @@ namespace ArtificerThicc
             // new skins exist on the model but not in the catalog's table. The table is read and
             // written back by reflection through R2API's field helpers.
             var defs = typeof(BodyCatalog).GetFieldValue<SkinDef[][]>("skins");
-            defs[(int) BodyCatalog.FindBodyIndex(artiBody)] = skinController.skins;
+            defs[BodyCatalog.FindBodyIndex(artiBody)] = skinController.skins;
             typeof(BodyCatalog).SetFieldValue("skins", defs);
         }
     }
