@@ -17,14 +17,14 @@ namespace ArtificerThicc
     [BepInPlugin("com.quavaTo.ArtificerThicc", "Artificer Thicc Skin", "1.0.0")]
     public class ArtificerThicc : BaseUnityPlugin
     {
-        public static ConfigEntry<int> setDat { get; set; }
+        public static ConfigEntry<int> EnableCursedSkin { get; set; }
         
         private void Awake()
         {
             // Only the exact value 1 turns on the third skin; 0 and any other number leave it off.
             // The value is read once, when the catalog initialises, so changing it needs a
             // restart.
-            setDat = Config.Bind<int>("Horrors that would make most souls question the very concept of humanity itself", "Enable", 0, "0) Off / 1) On");
+            EnableCursedSkin = Config.Bind<int>("Horrors that would make most souls question the very concept of humanity itself", "Enable", 0, "0) Off / 1) On");
             
             // The embedded resource name is the default namespace plus the file name.
             // LoadFromStream reads the bundle while the stream is open, and the provider is
@@ -162,7 +162,7 @@ namespace ArtificerThicc
             skinController.skins[skinController.skins.Length - 1] = LoadoutAPI.CreateNewSkinDef(skin2);
 
             //Cursed Skin 
-            if (setDat.Value == 1)
+            if (EnableCursedSkin.Value == 1)
             {
                 // This uses the same material and icon as the first skin; only the meshes differ.
                 var skin3 = new LoadoutAPI.SkinDefInfo
